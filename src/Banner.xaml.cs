@@ -22,7 +22,7 @@ using Windows.Security.Authentication.Web;
 
 namespace MidaTia
 {
-    internal sealed partial class BannerControl : UserControl, IBannerClass
+    public sealed partial class BannerControl : UserControl, IBannerClass
     {
         AdType type;
         AdAccessListResponse response;

@@ -34,6 +34,7 @@ namespace MidaTia
         public static string Host
         {
             get { return host; }
+            set { host = value; }
         }
 
         public static string AdAccessHost

@@ -75,7 +75,7 @@ namespace MidaTia
         {
             if (args.Uri != null)
             {
-                if (args.Uri.ToString() != responseItem.address)
+                if (args.Uri != new Uri(responseItem.address))
                 {
                     args.Cancel = true;
                     OpenUrl(args.Uri);
@@ -227,7 +227,7 @@ namespace MidaTia
             switch (responseItem.ad_resource)
             {
                 case AdResource.GeneralAdvertising:
-                    LoadHtml(responseItem.address, 60, 468, responseItem.hyperlink);
+                    LoadHtml(responseItem.address, (int)this.Height, (int)this.Width, responseItem.hyperlink);
                     break;
                 case AdResource.ThirdPartyAds:
                     LoadToUrl(responseItem.address);

@@ -34,9 +34,7 @@ namespace MidaTia
             request.ipaddress = await Config.IP();
 
             // Resolves to the AdAccessRequest overload, not a recursive call to this one.
-            var response = await Request(request);
-
-            return response;
+            return await Request(request);
         }
 
         /// <summary>

@@ -164,8 +164,7 @@ namespace MidaTia
         {
             DateTime date = DateTime.Now;
             nowRequestTime = date;
-            var response = await AdAccessMethod.Request(type, AppKey, AppSecret);
-            AdAccessListResponse res = response;
+            var res = await AdAccessMethod.Request(type, AppKey, AppSecret);
             if (date != nowRequestTime)
             {
                 return;
